@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DestroyTime : MonoBehaviour
+{
+    public float destroyTime = 3f;
+    void OnEnable()
+    {
+        Destroy(gameObject, destroyTime);
+    }
+}

@@ -1,0 +1,86 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class EnemyFollowPlayer : MonoBehaviour
+{
+    public float speed;
+    private Transform player;
+    public float lineOfSite;
+    public Animator anim;
+    public Image fill;
+    public const float maxHealth = 50;
+    float currentHP;
+    public bool isFlipped = false;
+
+    public GameObject explodePref;
+
+    //damage
+    private float damage = 20;
+
+    void Start()
+    {
+        player = GameObject.FindGameObjectWithTag("Player").transform;
+        currentHP = maxHealth;
+    }
+
+    void Update()
+    {
+        //distance from player
+        if (Vector2.Distance(player.position, transform.position) < lineOfSite)
+        {
+            anim.SetBool("run", true);
+            transform.position = Vector2.MoveTowards(transform.position, player.position, speed * Time.deltaTime);
+        }
+        else
+        {
+            anim.SetBool("run", false);
+        }
+
+    }
+    void OnDrawGizmosSelected()
+    {
+        Gizmos.color = Color.green;
+        Gizmos.DrawWireSphere(transform.position, lineOfSite);
+    }
+
+    public virtual void TakeDamage(float damage)
+    {
+        currentHP -= damage;
+        //thanh mau
+        fill.fillAmount = currentHP / maxHealth;
+        anim.SetTrigger("hit");
+        if (currentHP <= 0)
+        {
+            var explode = Instantiate(explodePref, transform.position, Quaternion.identity);
+            gameObject.SetActive(false);
+            Debug.Log("Enemy chet");
+            Destroy(explode, 0.35f);
+        }
+    }
+
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        if (collision.CompareTag("Player"))
+        {
+            //tim thanh phan Controller
+            Controller player = collision.GetComponent<Controller>();
+            if (player)
+            {
+                player.TakeDamage(damage);
+                Debug.Log("player take damage");
+            }
+        }
+    }
+    private void OnCollisionEnter2D(Collision2D other)
+    {
+        if (other.gameObject.CompareTag("Player"))
+        {
+            //tim thanh phan Controller
+            Controller player = other.gameObject.GetComponent<Controller>();
+            if (player)
+            {
+                player.TakeDamage(damage);
+            }
+        }
+    }
+}
