@@ -178,7 +178,7 @@ public class Controller : MonoBehaviour
             anim.SetBool("walking", false);
         }
 
-        if (yInput != 0)
+        if (xInput != 0 || yInput != 0)
         {
             anim.SetBool("walking", true);
         }

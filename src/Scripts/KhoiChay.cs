@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class KhoiChay : MonoBehaviour
+{
+    public static bool CheckWinOrLose;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class RoomManager : MonoBehaviour
+{
+    public static RoomManager Instance;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+}
