@@ -318,7 +318,7 @@ namespace UnityEngine
     // The host: one scene, run a frame at a time.
     public static class Engine
     {
-        public class Routine
+        internal class Routine
         {
             public MonoBehaviour owner;
             public IEnumerator body;
