@@ -174,8 +174,12 @@ namespace UnityEngine
         {
             var was = activeInHierarchy;
             activeSelf = value;
-            if (!was)
+            if (!was && activeInHierarchy)
             {
+                foreach (var b in components.OfType<MonoBehaviour>().Where(b => b.awake).ToArray())
+                {
+                    b.Send("OnEnable");
+                }
                 Wake();
             }
         }
