@@ -35,7 +35,7 @@ public class PlayerTests
 
         Do(game, "move 0 0", "mouse 5 0", "run 1");
         Assert.False(game.Player.anim.bools["walking"]);
-        Assert.Equal(0, game.Player.transform.rotation.y);
+        Assert.Equal(Quaternion.identity, game.Player.transform.rotation);
         Assert.Equal(40, game.Player.swordSprite.eulerAngles.z, 1);
     }
 
@@ -61,6 +61,7 @@ public class PlayerTests
     public void Gun_bullet_hurts_enemy()
     {
         var game = Play(true, "mouse 5 0", "fire on", "run 22");
+        Assert.Equal(Quaternion.identity, game.Player.transform.rotation);
         Assert.Single(Engine.All<Bullet>());
         Do(game, "run 10");
         Assert.Equal(0.8f, game.Enemy.fill.fillAmount, 3);
@@ -132,7 +133,9 @@ public class PlayerTests
         Do(game, "key 2", "run 1");
         Assert.Equal(0.2f, game.Player.MyCurrentDamage.attackspeed);
         Assert.True(game.Player.AtkSpdCD.fillAmount > 0.99f);
-        Do(game, "run 2010");
+        Do(game, "run 95");
+        Assert.Equal(0.2f, game.Player.MyCurrentDamage.attackspeed);
+        Do(game, "run 10");
         Assert.Equal(0.4f, game.Player.MyCurrentDamage.attackspeed);
     }
 
@@ -144,7 +147,7 @@ public class PlayerTests
         Do(game, "run 1", "key 3", "mouse 5 0", "fire on", "run 40", "fire off");
         Assert.True(game.Player.Atk_Plus.activeSelf);
         Assert.Equal(0.6f, game.Enemy.fill.fillAmount, 3);
-        Do(game, "run 4300");
+        Do(game, "run 120");
         Assert.Equal(5, game.Player.MyCurrentDamage.damage);
     }
 

@@ -72,12 +72,12 @@ public class RoomTests
     }
 
     [Fact]
-    public void Five_players_win_once()
+    public void Last_player_wins_once()
     {
-        var game = Play(false, "run 1", "join Four", "run 1");
+        var game = Play(false, "run 1", "quit Player2", "run 1");
         var before = Row();
         Assert.False(game.Menu.ChienThangUI.activeSelf);
-        Do(game, "join Five", "run 50");
+        Do(game, "quit Player3", "run 50");
         Assert.True(game.Menu.ChienThangUI.activeSelf);
         Assert.Equal("3 đ", game.Menu.txtMoney.text);
         Assert.Equal((before.money + 3, before.wins + 1, before.losses), Row());

@@ -228,7 +228,7 @@ public class Controller : MonoBehaviour
         }
         else if (angle > 0 || angle < 179)
         {
-            transform.rotation = new Quaternion(0, 0, 0, 0);    //return to normal
+            transform.rotation = Quaternion.identity;    //return to normal
         }
     }
 
@@ -245,7 +245,7 @@ public class Controller : MonoBehaviour
         }
         else if (angle + 90 > 0 || angle + 90 < 180)
         {
-            transform.rotation = new Quaternion(0, 0, 0, 0);    //return to normal
+            transform.rotation = Quaternion.identity;    //return to normal
             right = false;
             gunRend.flipY = false;
             angle -= 40;
@@ -414,7 +414,7 @@ public class Controller : MonoBehaviour
         //Cooldown Skill
         if (AtkSpdCD.fillAmount > 0)
         {
-            useTime -= 0.001f;
+            useTime -= Time.deltaTime;
             StaminaHealthBar.fillAmount = useTime / timeToUse;
             AtkSpdCD.fillAmount -= 0.0001f;
             Debug.Log(useTime);
@@ -454,7 +454,7 @@ public class Controller : MonoBehaviour
         //Cooldown Skill
         if (AtkCD.fillAmount > 0)
         {
-            useTime2 -= 0.0007f;
+            useTime2 -= Time.deltaTime;
             StaminaDamageBar.fillAmount = useTime2;
             AtkCD.fillAmount -= 0.00001f;
             Debug.Log(useTime2);

@@ -97,7 +97,7 @@ public class GameMenu : MonoBehaviourPunCallbacks
 
     public void CountPlayerInRoom()
     {
-        if (PhotonNetwork.CurrentRoom.PlayerCount == 5)
+        if (PhotonNetwork.CurrentRoom.PlayerCount == 1)
         {
             ChienThangUI.SetActive(true);
             txtMoney.text = playercount + " đ";
