@@ -264,8 +264,8 @@ public class Controller : MonoBehaviour
             Vector3 gunTipPos = gunTip.position;
             Quaternion bulletRot = Quaternion.identity;
 
-            var temp = Instantiate(bulletPrefab, gunTipPos, bulletRot) as GameObject;
-            temp.GetComponent<Bullet>().Setup(mouseVector, bulletRot);
+            var bullet = Instantiate(bulletPrefab, gunTipPos, bulletRot);
+            bullet.GetComponent<Bullet>().Setup(mouseVector, bulletRot);
             lastShot = Time.time;
             Cam.Shake((transform.position - gunTip.position).normalized, 1.5f, 0.05f);
         }
@@ -335,9 +335,9 @@ public class Controller : MonoBehaviour
         Quaternion bulletRot = new Quaternion(swordSprite.eulerAngles.x, swordSprite.eulerAngles.y, swordSprite.eulerAngles.z, 0);
 
         swordSprite.eulerAngles = new Vector3(swordSprite.eulerAngles.x, swordSprite.eulerAngles.y, swordSprite.eulerAngles.z + b);
-        var temp = Instantiate(MyCurrentDamage.mySlash, gunTipPos, swordSprite.rotation) as GameObject;
-        temp.GetComponent<Bullet>().damage = MyCurrentDamage.damage;
-        temp.GetComponent<Bullet>().Setup(mouseVector, bulletRot);
+        var slash = Instantiate(MyCurrentDamage.mySlash, gunTipPos, swordSprite.rotation);
+        slash.GetComponent<Bullet>().damage = MyCurrentDamage.damage;
+        slash.GetComponent<Bullet>().Setup(mouseVector, bulletRot);
         lastShot = Time.time;
         Cam.Shake((transform.position - gunTip.position).normalized, 1.5f, 0.05f);
     }
