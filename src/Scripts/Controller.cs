@@ -324,17 +324,17 @@ public class Controller : MonoBehaviour
         return new Vector3(0, 0, temp);
     }
 
-    IEnumerator Change(float a, float b)
+    IEnumerator Change(float scaleX, float angle)
     {
         _swAnim.SetTrigger("att");
         //wait for particles to propagate, if there is a delay in the animation
         yield return new WaitForSeconds(.0f);
-        swordSprite.localScale = new Vector3(a, 1, 1);
+        swordSprite.localScale = new Vector3(scaleX, 1, 1);
 
         Vector3 gunTipPos = gunTip.position;
         Quaternion bulletRot = new Quaternion(swordSprite.eulerAngles.x, swordSprite.eulerAngles.y, swordSprite.eulerAngles.z, 0);
 
-        swordSprite.eulerAngles = new Vector3(swordSprite.eulerAngles.x, swordSprite.eulerAngles.y, swordSprite.eulerAngles.z + b);
+        swordSprite.eulerAngles = new Vector3(swordSprite.eulerAngles.x, swordSprite.eulerAngles.y, swordSprite.eulerAngles.z + angle);
         var slash = Instantiate(MyCurrentDamage.mySlash, gunTipPos, swordSprite.rotation);
         slash.GetComponent<Bullet>().damage = MyCurrentDamage.damage;
         slash.GetComponent<Bullet>().Setup(mouseVector, bulletRot);

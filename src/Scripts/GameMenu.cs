@@ -119,9 +119,9 @@ public class GameMenu : MonoBehaviourPunCallbacks
     
     public override void OnPlayerLeftRoom(Player otherPlayer)
     {
-        var a = Instantiate(PlayerNofi, new Vector2(0, 0), Quaternion.identity);
-        a.transform.SetParent(BoardNofi.transform, false);
-        a.GetComponent<Text>().text = otherPlayer.NickName + " bị đánh bại";
-        a.GetComponent<Text>().color = Color.red;
+        var nofi = Instantiate(PlayerNofi, new Vector2(0, 0), Quaternion.identity);
+        nofi.transform.SetParent(BoardNofi.transform, false);
+        nofi.GetComponent<Text>().text = otherPlayer.NickName + " bị đánh bại";
+        nofi.GetComponent<Text>().color = Color.red;
     }
 }
