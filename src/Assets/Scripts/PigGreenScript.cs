@@ -96,7 +96,6 @@ public class PigGreenScript : MonoBehaviour
             {
                 //take damage
                 player.TakeDamage(damage);
-                //exixting logic
                 var explode = Instantiate(explodePref, transform.position, Quaternion.identity);
                 gameObject.SetActive(false);
                 Debug.Log("Enemy chet");
